@@ -1,0 +1,42 @@
+using Fruitomation.Game.Items;
+using Fruitomation.Global;
+using UnityEngine;
+
+namespace Fruitomation.Game
+{
+    public class GrinderBuilding : Building
+    {
+        [Header("Grinder Specific")]
+        [SerializeField]
+        private RectTransform OutputLocation;
+
+        [SerializeField]
+        private TriggerDetector Trigger;
+
+        private void Start()
+        {
+            Trigger.SetAction((Collider2D other) =>
+            {
+                // Only objects whose collider's parent holds an ItemBehaviour are processed.
+                if (!other.transform.parent.TryGetComponent<ItemBehaviour>(out var behaviour))
+                {
+                    return;
+                }
+
+                var item = behaviour;
+
+                // Unlisted types pass through unchanged but are still moved. The upgrade chooses
+                // the product at the moment of entry.
+                item.CurrentType = behaviour.CurrentType switch
+                {
+                    ItemType.Durian => UpgradeManager.Is(BasicUpgrade.DurianPowder) ? ItemType.DurianPowder : ItemType.CrushedDurian,
+                    ItemType.KiwiSeeds => UpgradeManager.Is(BasicUpgrade.KiwiSeedOil) ? ItemType.KiwiOil : ItemType.GroundKiwiSeeds,
+                    _ => behaviour.CurrentType,
+                };
+
+                item.transform.position = OutputLocation.position;
+                item.SendToTheGhostRealm();
+            }, TriggerType.Enter);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using QuareTia.Pacore.Attributes;
+using UnityEngine;
+
+namespace Fruitomation.Global
+{
+    [CreateInstanceOnStart]
+    public class MoneyController : MonoBehaviour
+    {
+        private static MoneyController Instance;
+
+        [SerializeField, InspectorReadOnly("Current Money")]
+        private double InternalCurrentMoney;
+
+        public static double Current => Instance.InternalCurrentMoney;
+
+        public static void Add(double amount)
+        {
+            Instance.InternalCurrentMoney += amount;
+        }
+
+        /// <summary>
+        /// Checks and deducts in one step. Money must stay strictly above zero, so 10 cannot buy a
+        /// cost of 10.
+        /// </summary>
+        public static bool CanBuy(double amount)
+        {
+            var result = Instance.InternalCurrentMoney - amount;
+            if (result > 0.0)
+            {
+                Instance.InternalCurrentMoney = result;
+                return true;
+            }
+            return false;
+        }
+
+        private void Awake()
+        {
+            // Only the first instance is used. Later ones log and never become Instance.
+            if (Instance != null)
+            {
+                Debug.LogError($"Cannot have multiple instances of [{nameof(MoneyController)}]");
+                return;
+            }
+
+            Instance = this;
+        }
+    }
+}

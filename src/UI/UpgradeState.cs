@@ -1,0 +1,10 @@
+namespace Fruitomation.UI
+{
+	public enum UpgradeState
+	{
+		Unlocked,
+		Unlockable,
+		Viewable,
+		Hidden
+	}
+}
