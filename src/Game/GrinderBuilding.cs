@@ -29,8 +29,8 @@ namespace Fruitomation.Game
                 // the product at the moment of entry.
                 item.CurrentType = behaviour.CurrentType switch
                 {
-                    ItemType.Durian => UpgradeManager.Is(BasicUpgrade.DurianPowder) ? ItemType.DurianPowder : ItemType.CrushedDurian,
-                    ItemType.KiwiSeeds => UpgradeManager.Is(BasicUpgrade.KiwiSeedOil) ? ItemType.KiwiOil : ItemType.GroundKiwiSeeds,
+                    ItemType.Durian => UpgradeManager.Is(BasicUpgrade.DurianPowder) ? ItemType.DurainPowder : ItemType.CrushedDurian,
+                    ItemType.KiwiSeeds => UpgradeManager.Is(BasicUpgrade.KiwiSeedOil) ? ItemType.KiwiSeedOil : ItemType.GroundKiwiSeeds,
                     _ => behaviour.CurrentType,
                 };
 

@@ -27,9 +27,9 @@ namespace Fruitomation.Game
                 item.CurrentType = behaviour.CurrentType switch
                 {
                     ItemType.AppleSlices => UpgradeManager.Is(BasicUpgrade.DriedAppleSlices) ? ItemType.RehydratedApple : ItemType.DriedAppleSlices,
-                    ItemType.Grape => UpgradeManager.Is(BasicUpgrade.Raisins) ? ItemType.Rehydrate : ItemType.Raisin,
+                    ItemType.Grape => UpgradeManager.Is(BasicUpgrade.Raisins) ? ItemType.Rehydrate : ItemType.Raisins,
                     ItemType.BananaSlices => UpgradeManager.Is(BasicUpgrade.DriedBananaSlices) ? ItemType.RehydratedBanana : ItemType.DriedBananaSlices,
-                    ItemType.MushedBanana => UpgradeManager.Is(BasicUpgrade.BananaIceCream) ? ItemType.IceCream : ItemType.FrozenMushedBanana,
+                    ItemType.MushedBanana => UpgradeManager.Is(BasicUpgrade.BananaIceCream) ? ItemType.BananaIceCream : ItemType.FrozenMushedBanana,
                     ItemType.MushedPitaya => UpgradeManager.Is(BasicUpgrade.PitayaIceCream) ? ItemType.PitayaIceCream : ItemType.FrozenMushedPitaya,
                     _ => behaviour.CurrentType,
                 };

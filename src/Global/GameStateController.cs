@@ -1,4 +1,4 @@
-using QuareTia.Pacore.Attributes;
+using PashaBibko.Pacore.Attributes;
 using UnityEngine;
 
 namespace Fruitomation.Global

@@ -1,5 +1,5 @@
 using Fruitomation.Global;
-using QuareTia.Pacore.Attributes;
+using PashaBibko.Pacore.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Fruitomation.Game;
 using Fruitomation.Game.Items;
 using Fruitomation.Global;
-using QuareTia.Pacore.Attributes;
+using PashaBibko.Pacore.Attributes;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

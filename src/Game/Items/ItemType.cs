@@ -97,5 +97,16 @@ namespace Fruitomation.Game.Items
 		// Base path of bananas
 		SpicedBananaIceCream,
 		SpicedPitayaIceCream,
+
+		// Made by buildings
+		GrapeVinegar,
+		KiwiGreenSludge,
+		CrushedDurian,
+		GroundKiwiSeeds,
+		RehydratedApple,
+		Rehydrate,
+		RehydratedBanana,
+		FrozenMushedBanana,
+		FrozenMushedPitaya,
 	}
 }
