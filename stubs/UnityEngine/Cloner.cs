@@ -76,7 +76,7 @@ namespace UnityEngine
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var engineOwn = type.Assembly == typeof(Object).Assembly;
-                    if (!field.IsNotSerialized && (engineOwn || (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly))
+                    if (!field.IsDefined(typeof(NonSerializedAttribute)) && (engineOwn || (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly))
                     {
                         field.SetValue(target, CopyValue(field.GetValue(source), copies));
                     }

@@ -1,4 +1,5 @@
 // Stand-in for the engine's JsonUtility, handing the work on to System.Text.Json.
+using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
@@ -38,7 +39,7 @@ namespace UnityEngine
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
+                    if (!field.IsDefined(typeof(NonSerializedAttribute)) && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
                     {
                         var property = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
                         property.Get = field.GetValue;

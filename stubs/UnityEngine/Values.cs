@@ -15,6 +15,7 @@ namespace UnityEngine
             this.y = y;
         }
 
+        public static Vector2 zero => new(0, 0);
         public static Vector2 one => new(1, 1);
 
         public float magnitude => MathF.Sqrt(x * x + y * y);
