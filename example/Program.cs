@@ -10,20 +10,20 @@ namespace Fruitomation.Example
     {
         public static void Main(string[] args)
         {
-            Game.Start(args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Fruitomation"));
+            Commands.Start(args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Fruitomation"));
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                foreach (var output in Game.Run(line))
+                foreach (var output in Commands.Run(line))
                 {
                     Console.WriteLine(output);
                 }
-                if (Game.HasQuit)
+                if (Commands.HasQuit)
                 {
                     return;
                 }
             }
-            Game.Run("quit");
+            Commands.Run("quit");
         }
     }
 }

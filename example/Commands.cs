@@ -14,7 +14,7 @@ namespace Fruitomation.Example
     /// <summary>
     /// Boots the game and plays it from typed commands, doing the engine's part: input, frames and the screen.
     /// </summary>
-    public static class Game
+    public static class Commands
     {
         public static bool HasQuit { get; private set; }
 
