@@ -31,7 +31,7 @@ namespace Fruitomation.Game
                 item.CurrentType = behaviour.CurrentType switch
                 {
                     ItemType.GrapeJuice => UpgradeManager.Is(BasicUpgrade.Wine) ? ItemType.Wine : ItemType.GrapeVinegar,
-                    ItemType.KiwiJuice => UpgradeManager.Is(BasicUpgrade.KiwiVinegar) ? ItemType.KiwiGreenSludge : ItemType.KiwiVinegar,
+                    ItemType.KiwiJuice => UpgradeManager.Is(BasicUpgrade.KiwiVinegar) ? ItemType.KiwiVinegar : ItemType.KiwiGreenSludge,
                     _ => behaviour.CurrentType,
                 };
 

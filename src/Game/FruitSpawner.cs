@@ -53,9 +53,9 @@ namespace Fruitomation.Game
 
 		private void Update()
 		{
-			// Uses at most, not below, so up to MaxSpawned + 1 items can exist. The timer pauses
+			// Spawns only below MaxSpawned, so at most MaxSpawned items exist. The timer pauses
 			// outside Simulation or when full.
-			if (CurrentItemCount <= MaxSpawned && GameStateController.Is(GameState.Simulation))
+			if (CurrentItemCount < MaxSpawned && GameStateController.Is(GameState.Simulation))
 			{
 				TimeUntilNextSpawn -= Time.deltaTime;
 				

@@ -26,9 +26,9 @@ namespace Fruitomation.Game
                 // and unlisted types stay as they are.
                 item.CurrentType = behaviour.CurrentType switch
                 {
-                    ItemType.AppleSlices => UpgradeManager.Is(BasicUpgrade.DriedAppleSlices) ? ItemType.RehydratedApple : ItemType.DriedAppleSlices,
-                    ItemType.Grape => UpgradeManager.Is(BasicUpgrade.Raisins) ? ItemType.Rehydrate : ItemType.Raisins,
-                    ItemType.BananaSlices => UpgradeManager.Is(BasicUpgrade.DriedBananaSlices) ? ItemType.RehydratedBanana : ItemType.DriedBananaSlices,
+                    ItemType.AppleSlices => UpgradeManager.Is(BasicUpgrade.DriedAppleSlices) ? ItemType.DriedAppleSlices : ItemType.RehydratedApple,
+                    ItemType.Grape => UpgradeManager.Is(BasicUpgrade.Raisins) ? ItemType.Raisins : ItemType.Rehydrate,
+                    ItemType.BananaSlices => UpgradeManager.Is(BasicUpgrade.DriedBananaSlices) ? ItemType.DriedBananaSlices : ItemType.RehydratedBanana,
                     ItemType.MushedBanana => UpgradeManager.Is(BasicUpgrade.BananaIceCream) ? ItemType.BananaIceCream : ItemType.FrozenMushedBanana,
                     ItemType.MushedPitaya => UpgradeManager.Is(BasicUpgrade.PitayaIceCream) ? ItemType.PitayaIceCream : ItemType.FrozenMushedPitaya,
                     _ => behaviour.CurrentType,

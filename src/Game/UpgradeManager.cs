@@ -133,10 +133,6 @@ namespace Fruitomation.Game
 				{
 					CurrentUpgrades = JsonUtility.FromJson<UnlockedUpgrades.Serialized>(contents).Unserialize();
 				}
-				
-				// Apple is added only when a save file was read. Without a file, the new set
-				// starts empty.
-				CurrentUpgrades?.Unlock(BasicUpgrade.Apple);
 			}
 
 			// Fallback when there is no file or the JSON parsed to null.
@@ -144,6 +140,9 @@ namespace Fruitomation.Game
 			{
 				CurrentUpgrades = new UnlockedUpgrades();
 			}
+
+			// Apple is unlocked on every start, with or without a save file.
+			CurrentUpgrades.Unlock(BasicUpgrade.Apple);
 
 			// Saving happens only on quit, so unlocks made since start are lost if the process
 			// ends otherwise.

@@ -19,13 +19,12 @@ namespace Fruitomation.Global
         }
 
         /// <summary>
-        /// Checks and deducts in one step. Money must stay strictly above zero, so 10 cannot buy a
-        /// cost of 10.
+        /// Checks and deducts in one step. Money may come down to zero, so 10 can buy a cost of 10.
         /// </summary>
         public static bool CanBuy(double amount)
         {
             var result = Instance.InternalCurrentMoney - amount;
-            if (result > 0.0)
+            if (result >= 0.0)
             {
                 Instance.InternalCurrentMoney = result;
                 return true;
