@@ -109,7 +109,7 @@ namespace Fruitomation.Example
             foreach (var item in UnityEngine.Object.FindObjectsOfType<ItemBehaviour>())
             {
                 var position = item.transform.position;
-                yield return $"item {item.CurrentType} {Scenes.Get(item, "InternalItemValue"):F1} {Math.Round(position.x)},{Math.Round(position.y)}";
+                yield return $"item {item.CurrentType} {Scenes.Get(item, "InternalItemValue"):F1} {(int)Math.Round(position.x)},{(int)Math.Round(position.y)}";
             }
         }
     }
