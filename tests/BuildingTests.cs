@@ -203,7 +203,7 @@ namespace Fruitomation.Tests
             Drop(ItemType.DriedAppleSlices, 0);
             Drop(ItemType.Raisins, 0);
             Drop(ItemType.AppleJuice);
-            Assert.Empty(Items.Where(i => i.transform.position.x < -600));
+            Assert.DoesNotContain(Items, i => i.transform.position.x < -600);
 
             var last = Drop(ItemType.DriedBananaSlices, 10);
 

@@ -10,26 +10,22 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay,
-        ScreenSpaceCamera,
         WorldSpace
     }
 
     public enum FilterMode
     {
         Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public enum KeyCode
     {
-        None,
         R
     }
 
     public enum RuntimeInitializeLoadType
     {
-        AfterSceneLoad,
         BeforeSceneLoad
     }
 
@@ -142,8 +138,6 @@ namespace UnityEngine
 
         public Color[] GetPixels() => (Color[])Pixels.Clone();
 
-        public Color GetPixel(int x, int y) => Pixels[y * width + x];
-
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
             for (var row = 0; row < blockHeight; row++)
@@ -164,9 +158,7 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
 
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new() { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new() { texture = texture };
     }
 
     public class LineRenderer : Behaviour

@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => o != null;
-
         public override bool Equals(object other) => other is Object o ? this == o : other is null && IsDestroyed;
 
         public override int GetHashCode() => base.GetHashCode();

@@ -157,7 +157,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random Source = new();
+        private static readonly System.Random Source = new();
 
         /// <summary>
         /// Both ends included.
@@ -177,11 +177,6 @@ namespace UnityEngine
                 var radius = Math.Sqrt(Source.NextDouble());
                 return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
             }
-        }
-
-        public static void InitState(int seed)
-        {
-            Source = new System.Random(seed);
         }
     }
 }
