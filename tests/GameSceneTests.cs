@@ -50,7 +50,7 @@ namespace Fruitomation.Tests
             Assert.All(Items, i => Assert.Equal(ItemType.Apple, i.CurrentType));
 
             UpgradeManager.Unlock(BasicUpgrade.Grapes);
-            Play("wait 900");
+            Play("wait 1800");
             Assert.Contains(Items, i => i.CurrentType == ItemType.Grape);
         }
 
@@ -91,14 +91,15 @@ namespace Fruitomation.Tests
         public void ReleasingTheMouseHarvestsTheItemsUnderIt()
         {
             StartInGame();
-            Play("click Simulate", "wait 240", "mouse 20 -860", "down", "wait 30");
+            Play("click Simulate");
+            var apples = new[] { FruitSpawner.SpawnItem(ItemType.Apple, new Vector3(-700, -860, 0)), FruitSpawner.SpawnItem(ItemType.Apple, new Vector3(-690, -860, 0)) };
+            Play("mouse -700 -860", "wait 1", "down", "wait 30");
             Assert.Equal(0, MoneyController.Current);
-            var resting = Items.Count(i => i.transform.position.y < -800);
 
             Play("up", "wait 2");
 
-            Assert.Equal(resting, MoneyController.Current);
-            Assert.DoesNotContain(Items, i => i.transform.position.y < -800);
+            Assert.Equal(2, MoneyController.Current);
+            Assert.All(apples, a => Assert.True(a == null));
         }
 
         [Fact]

@@ -56,6 +56,10 @@ namespace Fruitomation.Tests
             {
                 Commands.Run("quit");
             }
+            if (Directory.Exists(DataPath))
+            {
+                Directory.Delete(DataPath, true);
+            }
         }
     }
 }

@@ -22,6 +22,13 @@ namespace Fruitomation.Tests
         }
 
         [Fact]
+        public void ANewGameHasApple()
+        {
+            Start();
+            Assert.True(UpgradeManager.Is(BasicUpgrade.Apple));
+        }
+
+        [Fact]
         public void NoneIsAlwaysUnlockedAndCannotBeUnlocked()
         {
             Start();
