@@ -26,6 +26,14 @@ namespace Fruitomation.Tests
         }
 
         [Fact]
+        public void UnknownCommandsAndLabelsSaySoAndDoNothing()
+        {
+            Start();
+            Assert.Equal(new[] { "unknown command: jump", "no button: Options", "no button: Play" }, Play("jump", "click Options", "click Play 2"));
+            Assert.Contains("scene MainMenu", Play("wait 60", "show"));
+        }
+
+        [Fact]
         public void PlayWipesIntoTheGameScene()
         {
             Start();

@@ -40,16 +40,7 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
 
-        public Vector2 offset { get; set; }
-
-        internal Vector2 Centre
-        {
-            get
-            {
-                var scale = transform.lossyScale;
-                return (Vector2)transform.position + new Vector2(offset.x * scale.x, offset.y * scale.y);
-            }
-        }
+        internal Vector2 Centre => transform.position;
 
         /// <summary>
         /// Half the width and height of the shape's box, scaled by the transform.
