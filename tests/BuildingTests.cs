@@ -177,13 +177,24 @@ namespace Fruitomation.Tests
             var presser = Find<PresserBuilding>();
             var top = (Collider2D)Scenes.Get(presser, "TopCollider");
             var bottom = (Collider2D)Scenes.Get(presser, "BottomCollider");
-            var kiwi = Drop(ItemType.Kiwi, 30, -680, -340);
+
+            // A body that is no item, in the press before the fruit, is passed over.
+            var plain = new GameObject("Plain");
+            plain.AddComponent<Rigidbody2D>().gravityScale = 40;
+            var look = new GameObject("Look");
+            look.transform.SetParent(plain.transform);
+            look.AddComponent<CircleCollider2D>().radius = 20;
+            plain.transform.position = new Vector3(-680, -340, 0);
+            Play("wait 2");
+
+            var kiwi = Drop(ItemType.Kiwi, 28, -680, -340);
             var apple = Drop(ItemType.Apple, 0, -680, -340);
 
             Assert.False(top.enabled);
             Play("wait 90");
             Assert.True(top.enabled);
             Assert.Equal(ItemType.Kiwi, kiwi.CurrentType);
+            Assert.True((bool)Scenes.Get(kiwi.Body2D, "<Sleeping>k__BackingField"));
             Play("wait 60");
             Assert.Equal(ItemType.KiwiJuice, kiwi.CurrentType);
             Assert.Equal(ItemType.Apple, apple.CurrentType);
@@ -194,6 +205,16 @@ namespace Fruitomation.Tests
             Play("wait 60");
             Assert.True(bottom.enabled);
             Assert.True(kiwi.transform.position.y < -500);
+        }
+
+        [Fact]
+        public void PresserMakesSeedsOnlyFromTheKiwiItPresses()
+        {
+            Build(new BasicUpgrade[0], ("Presser", 30, 10));
+            var kiwi = Drop(ItemType.Kiwi, 170, -680, -340);
+
+            Assert.Equal(ItemType.Kiwi, kiwi.CurrentType);
+            Assert.DoesNotContain(Items, i => i.CurrentType == ItemType.KiwiSeeds);
         }
 
         [Fact]

@@ -100,6 +100,18 @@ namespace Fruitomation.Tests
 
             Assert.Equal(2, MoneyController.Current);
             Assert.All(apples, a => Assert.True(a == null));
+
+            // A hold of 1.5 s widens the circle to three times its width; an item sliced in the frame of the
+            // release is paid once.
+            var far = FruitSpawner.SpawnItem(ItemType.Apple, new Vector3(-640, -860, 0));
+            var sliced = FruitSpawner.SpawnItem(ItemType.Apple, new Vector3(-700, -860, 0));
+            Play("down", "wait 90");
+            sliced.CurrentType = ItemType.AppleSlices;
+            var slicedValue = (double)Scenes.Get(sliced, "InternalItemValue");
+            Play("up", "wait 2");
+
+            Assert.True(far == null);
+            Assert.Equal(3 + slicedValue, MoneyController.Current, 5);
         }
 
         [Fact]

@@ -84,7 +84,7 @@ namespace Fruitomation.Game
             {
                 if (!obj.transform.parent.TryGetComponent<ItemBehaviour>(out var item))
                 {
-                    return;
+                    continue;
                 }
 
                 item.SendToLimbo();
@@ -100,7 +100,7 @@ namespace Fruitomation.Game
             {
                 if (!obj.transform.parent.TryGetComponent<ItemBehaviour>(out var item))
                 {
-                    return;
+                    continue;
                 }
 
                 item.HealLimboState();
@@ -127,7 +127,7 @@ namespace Fruitomation.Game
             {
                 if (!obj.transform.parent.TryGetComponent<ItemBehaviour>(out var item))
                 {
-                    return;
+                    continue;
                 }
 
                 switch (item.CurrentType)
@@ -143,8 +143,11 @@ namespace Fruitomation.Game
                         break;
                     case ItemType.Kiwi:
                         item.CurrentType = UpgradeManager.Is(BasicUpgrade.KiwiPresser) ? ItemType.KiwiJuice : ItemType.Kiwi;
-                        // KiwiSeeds spawn at the press's own position for each kiwi pressed.
-                        FruitSpawner.SpawnItem(ItemType.KiwiSeeds, transform.position);
+                        // KiwiSeeds spawn at the press's own position for each kiwi pressed into juice.
+                        if (item.CurrentType == ItemType.KiwiJuice)
+                        {
+                            FruitSpawner.SpawnItem(ItemType.KiwiSeeds, transform.position);
+                        }
                         break;
                     case ItemType.Mango:
                         item.CurrentType = UpgradeManager.Is(BasicUpgrade.MangoJuice) ? ItemType.MangoJuice : ItemType.Mango;

@@ -150,7 +150,7 @@ namespace Fruitomation.UI
             // The Colliders list is reused between clicks.
             if (Input.GetMouseButtonUp(0))
             {
-                CurrentMouseClickStrength = MinStrength;
+                CurrentMouseClickStrength = Mathf.Clamp(Time.time - StartOfMouseClick, MinStrength, MaxStrength);
                 CursorCollider.radius = CurrentMouseClickStrength * Radius;
 
                 Physics2D.OverlapCollider(CursorCollider, ContactFilter, Colliders);

@@ -35,6 +35,7 @@ namespace Fruitomation.Game.Items
 		
 		private Canvas AttachedCanvas { get; set; }
 		private bool EnteredCanvas { get; set; }
+		private bool DestructionTriggered { get; set; }
 		
 		[SerializeField, InspectorReadOnly("Item Type")] private ItemType InternalItemType;
 
@@ -232,6 +233,14 @@ namespace Fruitomation.Game.Items
 		/// <param name="harvest">Gives the user the value of the item</param>
 		public void TriggerDestruction(bool harvest = true)
 		{
+			// Destroy is deferred, so later calls before it happens are ignored and pay nothing.
+			if (DestructionTriggered)
+			{
+				return;
+			}
+
+			DestructionTriggered = true;
+
 			if (harvest)
 			{
 				// Pays the value before destroying.
