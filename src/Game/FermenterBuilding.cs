@@ -24,11 +24,9 @@ namespace Fruitomation.Game
                     return;
                 }
 
-                var item = behaviour;
-
                 // The upgrade state is read at the moment of entry. Unlisted types keep their type
                 // but are still moved to the output.
-                item.CurrentType = behaviour.CurrentType switch
+                behaviour.CurrentType = behaviour.CurrentType switch
                 {
                     ItemType.GrapeJuice => UpgradeManager.Is(BasicUpgrade.Wine) ? ItemType.Wine : ItemType.GrapeVinegar,
                     ItemType.KiwiJuice => UpgradeManager.Is(BasicUpgrade.KiwiVinegar) ? ItemType.KiwiVinegar : ItemType.KiwiGreenSludge,

@@ -23,19 +23,17 @@ namespace Fruitomation.Game
                     return;
                 }
 
-                var item = behaviour;
-
                 // Unlisted types pass through unchanged but are still moved. The upgrade chooses
                 // the product at the moment of entry.
-                item.CurrentType = behaviour.CurrentType switch
+                behaviour.CurrentType = behaviour.CurrentType switch
                 {
                     ItemType.Durian => UpgradeManager.Is(BasicUpgrade.DurianPowder) ? ItemType.DurainPowder : ItemType.CrushedDurian,
                     ItemType.KiwiSeeds => UpgradeManager.Is(BasicUpgrade.KiwiSeedOil) ? ItemType.KiwiSeedOil : ItemType.GroundKiwiSeeds,
                     _ => behaviour.CurrentType,
                 };
 
-                item.transform.position = OutputLocation.position;
-                item.SendToTheGhostRealm();
+                behaviour.transform.position = OutputLocation.position;
+                behaviour.SendToTheGhostRealm();
             }, TriggerType.Enter);
         }
     }

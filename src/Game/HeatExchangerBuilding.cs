@@ -20,11 +20,9 @@ namespace Fruitomation.Game
                     return;
                 }
 
-                var item = behaviour;
-
                 // Converts the item in place without moving it. The upgrade chooses which product,
                 // and unlisted types stay as they are.
-                item.CurrentType = behaviour.CurrentType switch
+                behaviour.CurrentType = behaviour.CurrentType switch
                 {
                     ItemType.AppleSlices => UpgradeManager.Is(BasicUpgrade.DriedAppleSlices) ? ItemType.DriedAppleSlices : ItemType.RehydratedApple,
                     ItemType.Grape => UpgradeManager.Is(BasicUpgrade.Raisins) ? ItemType.Raisins : ItemType.Rehydrate,
