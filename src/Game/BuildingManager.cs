@@ -128,7 +128,7 @@ namespace Fruitomation.Game
         private void OnDestroy()
         {
             Debug.Log($"Buildings: [{Buildings.Count}]");
-            string temp = JsonUtility.ToJson(new SerializedBuildings(
+            string json = JsonUtility.ToJson(new SerializedBuildings(
                 Buildings.Select(building => new SerializedBuilding(
                     building.GridPosition,
                     building.Position,
@@ -139,7 +139,7 @@ namespace Fruitomation.Game
 
             // Overwrites the whole file. With no buildings it writes an empty array, which loads
             // as nothing.
-            File.WriteAllText(Filepath, temp);
+            File.WriteAllText(Filepath, json);
         }
 
         /// <summary>

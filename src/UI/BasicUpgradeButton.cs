@@ -104,7 +104,7 @@ namespace Fruitomation.UI
 
             // Each tuple fills exactly one of the required button or the LineInfo. Which one
             // depends on DrawDefaultLines, so that flag must not change after Awake.
-            var temp = new List<(LineRenderer, BasicUpgradeButton, LineInfo)>();
+            var upgradeLines = new List<(LineRenderer, BasicUpgradeButton, LineInfo)>();
             // One two-point line runs to each required upgrade.
             if (DrawDefaultLines)
             {
@@ -120,7 +120,7 @@ namespace Fruitomation.UI
                     lineRenderer.widthMultiplier = 0.1f;
                     lineRenderer.positionCount = 2;
 
-                    temp.Add((lineRenderer, required, null));
+                    upgradeLines.Add((lineRenderer, required, null));
                 }
             }
             else
@@ -138,10 +138,10 @@ namespace Fruitomation.UI
                     lineRenderer.material = LineMaterial;
                     lineRenderer.widthMultiplier = 0.1f;
 
-                    temp.Add((lineRenderer, null, line));
+                    upgradeLines.Add((lineRenderer, null, line));
                 }
             }
-            UpgradeLines = temp.ToArray();
+            UpgradeLines = upgradeLines.ToArray();
         }
 
         #endregion
