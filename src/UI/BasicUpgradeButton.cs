@@ -224,7 +224,7 @@ namespace Fruitomation.UI
             var cost = Cost == 0 ? "UNAVAILABLE" : $"{Cost:F1}";
             // A space goes before each capital, and the leading one is cut. "DriedAppleSlices"
             // becomes "Dried Apple Slices".
-            var bareText = $"{System.Text.RegularExpressions.Regex.Replace(Upgrade.ToString(), "[A-Z]", " $0")}";
+            var bareText = System.Text.RegularExpressions.Regex.Replace(Upgrade.ToString(), "[A-Z]", " $0");
             var cleanedText = bareText[1..];
 
             AttachedText.text = State switch

@@ -27,7 +27,7 @@ namespace Fruitomation.UI
         {
             // Update static text
 
-            var bareText = $"{System.Text.RegularExpressions.Regex.Replace(Building.ToString(), "[A-Z]", " $0")}";
+            var bareText = System.Text.RegularExpressions.Regex.Replace(Building.ToString(), "[A-Z]", " $0");
             var cleanedText = bareText[1..];
 
             AttachedText.text = cleanedText;
@@ -39,7 +39,7 @@ namespace Fruitomation.UI
 
         private void Update()
         {
-            var bareText = $"{System.Text.RegularExpressions.Regex.Replace(Building.ToString(), "[A-Z]", " $0")}";
+            var bareText = System.Text.RegularExpressions.Regex.Replace(Building.ToString(), "[A-Z]", " $0");
             var cleanedText = bareText[1..];
 
             var isUnlocked = UpgradeManager.Is(Building);
