@@ -66,11 +66,11 @@ namespace Fruitomation.UI
 
         #region Public Methods
 
-        public void SetSelectedBuildingToBuild(BuildingRegistry.BuildingInfo prefab)
+        public void SetSelectedBuildingToBuild(BuildingRegistry.BuildingInfo building)
         {
-            SelectedBuildingsBuildingBase = prefab.Prefab.GetComponent<Building>();
+            SelectedBuildingsBuildingBase = building.Prefab.GetComponent<Building>();
 
-            SelectedBuildingToBuild = prefab;
+            SelectedBuildingToBuild = building;
             FlipCurrentBuilding = false;
         }
 
